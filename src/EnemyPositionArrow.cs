@@ -20,11 +20,11 @@ public class EnemyPositionArrow : MonoBehaviour
         // clamped to an edge.
         if (x < topRight.x && x > bottomLeft.x && y < topRight.y && y > bottomLeft.y)
         {
-            gameObject.SetActive(false);
+            GetComponent<SpriteRenderer>().enabled = false;
         }
         else
         {
-            gameObject.SetActive(true);
+            GetComponent<SpriteRenderer>().enabled = true;
         }
 
         transform.position = new Vector3(x, y);
