@@ -175,17 +175,18 @@ namespace UnityEngine
                         now.Add((colliders[i], colliders[j]));
                 }
             }
-            foreach ((Collider2D a, Collider2D b) in now.Except(touching).ToArray())
-            {
-                Send(a, b, "OnTriggerEnter2D");
-                Send(b, a, "OnTriggerEnter2D");
-            }
-            foreach ((Collider2D a, Collider2D b) in touching.Except(now).ToArray())
+            HashSet<(Collider2D, Collider2D)> before = touching;
+            touching = now;
+            foreach ((Collider2D a, Collider2D b) in before.Except(now))
             {
                 Send(a, b, "OnTriggerExit2D");
                 Send(b, a, "OnTriggerExit2D");
             }
-            touching = now;
+            foreach ((Collider2D a, Collider2D b) in now.Except(before))
+            {
+                Send(a, b, "OnTriggerEnter2D");
+                Send(b, a, "OnTriggerEnter2D");
+            }
         }
 
         static void Send(Collider2D to, Collider2D other, string message)
