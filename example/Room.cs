@@ -105,7 +105,7 @@ namespace Example
             return bar;
         }
 
-        static Bullet BulletPrefab()
+        public static Bullet BulletPrefab()
         {
             GameObject go = Engine.Prefab("Bullet", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(Bullet));
             go.tag = "Bullet";
