@@ -36,10 +36,15 @@ public abstract class World
         return room;
     }
 
-    /// <summary>The platformer phase, reached as after a round that scored nothing.</summary>
-    protected static Room Platformer(string name = "Ludwig")
+    /// <summary>The platformer phase, reached as after a round that scored nothing; aloof, the cat stands out of the patterns' reach.</summary>
+    protected static Room Platformer(string name = "Ludwig", bool aloof = false)
     {
         Room room = Combat(name);
+        if (aloof)
+        {
+            Room.Ground(0, 99, 10, 2);
+            room.cat.transform.position = new UnityEngine.Vector3(0, 100.5f);
+        }
         room.combat.AfterMiniGame(0);
         Until(() => room.View == "platformer");
         return room;
