@@ -226,8 +226,9 @@ public class CombatTests : World
     public void PickupGivesEnergyAndGoes()
     {
         Room room = Combat();
-        BoxCollider2D pickup = Room.Box("Energy", -5, 0.5f, 1, 1, true, typeof(EnergyPickup));
-        Engine.Run(0.04f);
+        BoxCollider2D pickup = Room.Box("Energy", -3, 0.5f, 1, 1, true, typeof(EnergyPickup));
+        Engine.Press(KeyCode.D);
+        Until(() => CootsStaticStats.GetEnergy() > 0, 0.5f);
         Assert.Equal((1, 1), (CootsStaticStats.GetEnergy(), Plays(room, AudioManager.SoundType.energyPickUp)));
         Assert.Equal(Color.white, room.energy.GetChild(0).GetComponent<Image>().color);
         Assert.False(pickup);

@@ -23,6 +23,7 @@ public class MovementTests : World
 
         Engine.Press(KeyCode.A);
         Engine.Run(0.5f);
+        Assert.Equal((0.5f, 0f), Tail());
         Engine.Release(KeyCode.A);
         Assert.Equal(-4, cat.transform.position.x, 0);
         Assert.Equal((-1f, -8), (cat.transform.localScale.x, animator.GetInteger("Speed 0")));

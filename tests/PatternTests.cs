@@ -85,6 +85,7 @@ public class PatternTests : World
         Until(() => Bullets().Length > 0, 2.1f);
         Assert.Equal(6, Bullets().Length);
         Assert.All(Bullets(), b => Assert.Equal(40, Velocity(b).magnitude, 2));
+        Assert.All(Bullets(), b => Assert.Contains(Warnings(), w => Vector2.Distance(w.transform.GetChild(0).position, b.transform.position) < 0.01f));
         Until(() => Warnings().Length == 0, 1);
         Assert.Equal(30, Bullets().Length);
         Until(() => Warnings().Length > 0, 1);
