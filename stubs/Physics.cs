@@ -81,8 +81,7 @@ namespace UnityEngine
     {
         internal static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
-        static Collider2D[] Colliders() => Engine.objects.Where(o => o.activeInHierarchy)
-            .SelectMany(o => o.components.OfType<Collider2D>()).Where(c => c.enabled).ToArray();
+        static Collider2D[] Colliders() => Engine.Active<Collider2D>().Where(c => c.enabled).ToArray();
 
         static bool OnLayers(Collider2D c, int layerMask) => (layerMask & (1 << c.gameObject.layer)) != 0;
 
@@ -132,7 +131,7 @@ namespace UnityEngine
         {
             Collider2D[] colliders = Colliders();
             Collider2D[] solid = colliders.Where(c => c is BoxCollider2D && !c.isTrigger && c.GetComponent<PlatformEffector2D>()?.rotationalOffset != 180).ToArray();
-            foreach (Rigidbody2D body in Engine.objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<Rigidbody2D>()).ToArray())
+            foreach (Rigidbody2D body in Engine.Active<Rigidbody2D>())
             {
                 if (!body.isKinematic)
                     body.velocity.y -= 9.81f * body.gravityScale * dt;
