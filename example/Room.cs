@@ -171,7 +171,8 @@ namespace Example
 
             Bullet bullet = BulletPrefab();
             GameObject stripe = Engine.Prefab("Warning stripe", typeof(WarningStripe));
-            stripe.tag = "Warning";
+            // The tag that the combat manager's cleanup removes, so waiting stripes go with the bullets when the phase ends.
+            stripe.tag = "Bullet";
             stripe.GetComponent<WarningStripe>().Set("bullet", bullet).Set("SpawnPos", new[] { Make("End", stripe.transform, -3, 0).transform, Make("End", stripe.transform, 3, 0).transform });
             GameObject spawner = Make("Bullet spawner", null, 0, 0, typeof(BulletSpawner));
             spawner.SetActive(false);

@@ -6,7 +6,7 @@ using Xunit;
 
 public class PatternTests : World
 {
-    static Bullet[] Bullets() => GameObject.FindGameObjectsWithTag("Bullet").Select(b => b.GetComponent<Bullet>()).ToArray();
+    static Bullet[] Bullets() => GameObject.FindGameObjectsWithTag("Bullet").Select(b => b.GetComponent<Bullet>()).Where(b => b).ToArray();
 
     static int Count(string mode) => Bullets().Count(b => Field<bool>(b, mode));
 
@@ -79,7 +79,7 @@ public class PatternTests : World
         Room room = Phase("Poki");
         room.cat.GetComponent<BoxCollider2D>().enabled = false;
         room.cat.GetComponent<Rigidbody2D>().isKinematic = true;
-        GameObject[] Warnings() => GameObject.FindGameObjectsWithTag("Warning");
+        GameObject[] Warnings() => GameObject.FindGameObjectsWithTag("Bullet").Where(o => o.GetComponent<WarningStripe>()).ToArray();
         int Near(float min, float max) => Warnings().Count(w => Vector2.Distance(w.transform.position, room.cat.transform.position) is float d && d >= min && d < max);
         Assert.Equal((6, 6, 0), (Warnings().Length, Near(2, 12), Bullets().Length));
         Until(() => Bullets().Length > 0, 2.1f);
@@ -92,6 +92,11 @@ public class PatternTests : World
         Assert.Equal(1, Near(0, 0.01f));
         Until(() => Warnings().Length >= 17, 10);
         Until(() => Near(2, 12) == 6, 15);
+
+        room.cat.GetComponent<BoxCollider2D>().enabled = true;
+        room.cat.transform.position = room.enemyRunner.transform.position;
+        Engine.Run(3);
+        Assert.Equal(("combat", 0, 0), (room.View, Warnings().Length, Bullets().Length));
     }
 
     [Fact]
