@@ -495,7 +495,7 @@ public class BulletSpawner: MonoBehaviour
             for (int times = -1; times < 2; times++)
             {
                 // times runs -1, 0, 1, placing one stripe on each side of the centre stripe.
-                Vector3 pos2 = pos + (Vector3)((quadPerInLine * Vector3.one) * times);
+                Vector3 pos2 = pos + (Vector3)((quadPerInLine * Vector3.up) * times);
                 WarningStripe bullet = Instantiate(alarm, pos2, quadPerInLine);
                 bullet.Claw();
             }

@@ -32,7 +32,7 @@ public static class CootsStaticStats
         }
 
         // Health is restored to full before returning to the main area.
-        Heal(9);
+        Heal(9 - health);
         SceneLoader.LoadScene(SceneLoader.Scenes.MainArea);
     }
 

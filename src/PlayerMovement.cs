@@ -77,8 +77,8 @@ public class PlayerMovement : MonoBehaviour {
                     // the last physics step.
                     Vector2 connectionMovement = connectedBody.position - connectionWorldPosition;
                     connectionVelocity = connectionMovement / Time.deltaTime;
-                    connectionWorldPosition = connectedBody.position;
                 }
+                connectionWorldPosition = connectedBody.position;
             }
         }
     }
@@ -173,7 +173,6 @@ public class PlayerMovement : MonoBehaviour {
                 CreateDust();
             }
             
-            animator.SetBool("Charging", charging);
             // Both axes are scaled by the charge, e.g. jumpForce 10 at full charge gives 15
             // upward.
             rigidBody.velocity = new Vector2(rigidBody.velocity.x * jumpForceMod, jumpForce * jumpForceMod);
@@ -181,6 +180,7 @@ public class PlayerMovement : MonoBehaviour {
             permaJumpForceMod = jumpForceMod;
             jumpForceMod = 1.0f;
             charging = false;
+            animator.SetBool("Charging", charging);
             jumpBar.SetActive(false);
         }
 

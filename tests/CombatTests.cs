@@ -203,6 +203,9 @@ public class CombatTests : World
         CootsStaticStats.TakeDamage(9);
         Engine.Frame();
         Assert.Equal(("MainArea", 9), (Engine.ActiveScene, CootsStaticStats.GetHealth()));
+        CootsStaticStats.TakeDamage(12);
+        Engine.Frame();
+        Assert.Equal(9, CootsStaticStats.GetHealth());
         GlobalData.hardMode = true;
         CootsStaticStats.TakeDamage(9);
         Engine.Frame();

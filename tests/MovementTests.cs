@@ -94,6 +94,14 @@ public class MovementTests : World
         Assert.InRange(platform.transform.position.x, 4.5f, 5.5f);
         Assert.InRange(cat.transform.position.x - platform.transform.position.x, -0.5f, 0.5f);
         Assert.Equal(1, cat.transform.position.y, 3);
+
+        // A body newly stood on is measured from where it stands, so a still one gives no push.
+        Room.Ground(20, 0, 4, 1, typeof(Rigidbody2D)).GetComponent<Rigidbody2D>().isKinematic = true;
+        cat.transform.position = new Vector3(20, 1);
+        Engine.Frame();
+        float x = cat.transform.position.x;
+        Engine.Run(0.5f);
+        Assert.Equal(x, cat.transform.position.x, 3);
     }
 
     [Fact]

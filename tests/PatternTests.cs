@@ -82,6 +82,13 @@ public class PatternTests : World
         GameObject[] Warnings() => GameObject.FindGameObjectsWithTag("Bullet").Where(o => o.GetComponent<WarningStripe>()).ToArray();
         int Near(float min, float max) => Warnings().Count(w => Vector2.Distance(w.transform.position, room.cat.transform.position) is float d && d >= min && d < max);
         Assert.Equal((6, 6, 0), (Warnings().Length, Near(2, 12), Bullets().Length));
+        // Each claw's three stripes stand a unit apart, across the line to the cat.
+        Vector3[] p = Warnings().Select(w => w.transform.position).ToArray();
+        foreach (int i in new[] { 0, 3 })
+        {
+            Assert.Equal(1, (p[i] - p[i + 1]).magnitude, 3);
+            Assert.Equal(Vector2.Distance(p[i], room.cat.transform.position), Vector2.Distance(p[i + 2], room.cat.transform.position), 3);
+        }
         Until(() => Bullets().Length > 0, 2.1f);
         Assert.Equal(6, Bullets().Length);
         Assert.All(Bullets(), b => Assert.Equal(40, Velocity(b).magnitude, 2));
