@@ -102,10 +102,7 @@ public class Bullet : MonoBehaviour
         // Bouncing bullets face their direction of travel; others spin at rotSpeed.
         if (bounce)
         {
-            Vector3 direction = rb.velocity;
-            Vector3 rotatedPosition = Quaternion.Euler(0, 0, 0) * direction;
-            Quaternion toRotation = Quaternion.LookRotation(Vector3.forward, rotatedPosition);
-            transform.rotation = toRotation;
+            transform.rotation = Quaternion.LookRotation(Vector3.forward, rb.velocity);
         }
         else if (rotate)
         {

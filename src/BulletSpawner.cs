@@ -193,7 +193,7 @@ public class BulletSpawner: MonoBehaviour
         int amountOfPoints = 30;
         // With 30 points and 0.15 this gives 5, so 5 points are left out of each half and two gaps
         // open in the ring.
-        int disableCalc = Mathf.RoundToInt((float)amountOfPoints * disableAngle);
+        int disableCalc = Mathf.RoundToInt(amountOfPoints * disableAngle);
 
         int radius = 11;
 
@@ -209,7 +209,7 @@ public class BulletSpawner: MonoBehaviour
 
             Vector2 pos = new Vector2(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad)) * radius;
 
-            Bullet bullet = Instantiate(prefab, basePoint + pos, Quaternion.identity, parent);
+            Instantiate(prefab, basePoint + pos, Quaternion.identity, parent);
         }
 
         for (int currentPoint = amountOfPoints / 2; currentPoint < amountOfPoints - disableCalc; currentPoint++)
@@ -218,7 +218,7 @@ public class BulletSpawner: MonoBehaviour
 
             Vector2 pos = new Vector2(Mathf.Cos(angle * Mathf.Deg2Rad), Mathf.Sin(angle * Mathf.Deg2Rad)) * radius;
 
-            Bullet bullet = Instantiate(prefab, basePoint + pos, Quaternion.identity, parent);
+            Instantiate(prefab, basePoint + pos, Quaternion.identity, parent);
         }
 
         // This runs about 500 steps of 0.7 degrees, roughly 350 degrees of spin, though the real
@@ -495,7 +495,7 @@ public class BulletSpawner: MonoBehaviour
             for (int times = -1; times < 2; times++)
             {
                 // times runs -1, 0, 1, placing one stripe on each side of the centre stripe.
-                Vector3 pos2 = pos + (Vector3)((quadPerInLine * Vector3.up) * times);
+                Vector3 pos2 = pos + quadPerInLine * Vector3.up * times;
                 WarningStripe bullet = Instantiate(alarm, pos2, quadPerInLine);
                 bullet.Claw();
             }

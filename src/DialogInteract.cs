@@ -91,7 +91,7 @@ public class DialogInteract : MonoBehaviour, IInteract
                     AudioManager.PlaySound(AudioManager.SoundType.textSound);
                     // Each line takes about two seconds to type, whatever its length, with a
                     // slight random jitter.
-                    float calculation = 2f / (float)text[currentDialog].Length;
+                    float calculation = 2f / text[currentDialog].Length;
                     yield return new WaitForSeconds(calculation * UnityEngine.Random.Range(0.95f, 1.105f));
                 }
             }
