@@ -137,26 +137,26 @@ public class BulletSpawner: MonoBehaviour
 
         int baseTimes = 7;
 
-        List<int> numbers = new List<int>();
+        List<int> allSlots = new List<int>();
 
         // The index list lets each wave pick distinct spawn slots without repeats.
         for (int i = 0; i < spawnPos.Length; i++)
         {
-            numbers.Add(i);
+            allSlots.Add(i);
         }
 
-        int[] random = new int[baseTimes];
+        int[] slots = new int[baseTimes];
 
         while (waves > 0)
         {
-            List<int> listNumber = new List<int>(numbers);
+            List<int> freeSlots = new List<int>(allSlots);
 
             // Draws seven slots without replacement, so spawnPos must hold at least seven entries.
             for(int i = 0; i < baseTimes; i++)
             {
-                int times = listNumber[Random.Range(0, listNumber.Count)];
-                random[i] = times;
-                listNumber.Remove(times);
+                int slot = freeSlots[Random.Range(0, freeSlots.Count)];
+                slots[i] = slot;
+                freeSlots.Remove(slot);
             }
 
             for (int i = 0; i < size; i++)
@@ -165,9 +165,9 @@ public class BulletSpawner: MonoBehaviour
                 {
                     // The bullet moves horizontally opposite to its offset, so bullets from either
                     // side travel toward the middle.
-                    Vector2 spawnFix = new Vector2(-spawnPos[random[times]].x, 0);
-                    Bullet bullet = Instantiate(prefab, basePoint + spawnPos[random[times]], Quaternion.identity);
-                    bullet.ApplySineMovement(spawnFix, 2, 3);
+                    Vector2 direction = new Vector2(-spawnPos[slots[times]].x, 0);
+                    Bullet bullet = Instantiate(prefab, basePoint + spawnPos[slots[times]], Quaternion.identity);
+                    bullet.ApplySineMovement(direction, 2, 3);
 
                     yield return new WaitForSeconds(0.2f);
                 }
@@ -250,10 +250,10 @@ public class BulletSpawner: MonoBehaviour
                 // The first half of spawnPos is fired, then the second half one second later.
                 for (int index = 0; index < spawnPos.Length / 2; index++)
                 {
-                    Vector2 spawnFix = new Vector2 (-spawnPos[index].x, 0);
+                    Vector2 direction = new Vector2 (-spawnPos[index].x, 0);
 
                     Bullet bullet = Instantiate(prefab, basePoint + spawnPos[index], Quaternion.identity);
-                    bullet.ApplyDirection(spawnFix);
+                    bullet.ApplyDirection(direction);
                 }
 
                 yield return new WaitForSeconds(0.3f);
@@ -265,10 +265,10 @@ public class BulletSpawner: MonoBehaviour
             {
                 for (int index = spawnPos.Length/2; index < spawnPos.Length; index++)
                 {
-                    Vector2 spawnFix = new Vector2(-spawnPos[index].x, 0);
+                    Vector2 direction = new Vector2(-spawnPos[index].x, 0);
 
                     Bullet bullet = Instantiate(prefab, basePoint + spawnPos[index], Quaternion.identity);
-                    bullet.ApplyDirection(spawnFix);
+                    bullet.ApplyDirection(direction);
                 }
 
                 yield return new WaitForSeconds(0.3f);
@@ -377,24 +377,24 @@ public class BulletSpawner: MonoBehaviour
 
         int baseTimes = 2;
 
-        List<int> numbers = new List<int>();
+        List<int> allSlots = new List<int>();
 
         for (int i = 0; i < spawnPos.Length; i++)
         {
-            numbers.Add(i);
+            allSlots.Add(i);
         }
 
-        int[] random = new int[baseTimes];
+        int[] slots = new int[baseTimes];
 
         while (waves > 0)
         {
-            List<int> listNumber = new List<int>(numbers);
+            List<int> freeSlots = new List<int>(allSlots);
 
             for (int i = 0; i < baseTimes; i++)
             {
-                int times = listNumber[Random.Range(0, listNumber.Count)];
-                random[i] = times;
-                listNumber.Remove(times);
+                int slot = freeSlots[Random.Range(0, freeSlots.Count)];
+                slots[i] = slot;
+                freeSlots.Remove(slot);
             }
 
             for (int i = 0; i < size; i++)
@@ -403,11 +403,11 @@ public class BulletSpawner: MonoBehaviour
                 {
                     for (int index = 0; index < 3; index++)
                     {
-                        Vector2 spawnFix = new Vector2(-spawnPos[random[times]].x, 0);
+                        Vector2 direction = new Vector2(-spawnPos[slots[times]].x, 0);
                         // Three bullets per slot, spaced 6 units apart starting 9 units below the
                         // camera offset.
-                        Bullet bullet = Instantiate(prefab3, (Vector2)cam.position + spawnPos[random[times]] + new Vector2(0, (index * 6) - 9), Quaternion.identity);
-                        bullet.ApplySineMovement(spawnFix, 2, 3);
+                        Bullet bullet = Instantiate(prefab3, (Vector2)cam.position + spawnPos[slots[times]] + new Vector2(0, (index * 6) - 9), Quaternion.identity);
+                        bullet.ApplySineMovement(direction, 2, 3);
                     }
 
                     yield return new WaitForSeconds(0.2f);
@@ -434,8 +434,8 @@ public class BulletSpawner: MonoBehaviour
         for (int i = 0; i < amount; i++)
         {
             // Warnings spawn at the cat with a random tilt between -10 and 9 degrees.
-            WarningStripe bullet = Instantiate(alarm, coots.position, Quaternion.Euler(0f, 0f, Random.Range(-10, 10)));
-            bullet.Base();
+            WarningStripe stripe = Instantiate(alarm, coots.position, Quaternion.Euler(0f, 0f, Random.Range(-10, 10)));
+            stripe.Base();
 
             yield return new WaitForSeconds(0.5f);
         }
@@ -456,8 +456,8 @@ public class BulletSpawner: MonoBehaviour
             // Leaves a three-slot gap centred on safeArea where no warning appears.
             if (i != safeArea - 1 && i != safeArea && i != safeArea + 1)
             {
-                WarningStripe bullet = Instantiate(alarm, (Vector2)cam.position + spawnPos[i], Quaternion.identity);
-                bullet.Base();
+                WarningStripe stripe = Instantiate(alarm, (Vector2)cam.position + spawnPos[i], Quaternion.identity);
+                stripe.Base();
             }
         }
 
@@ -495,9 +495,9 @@ public class BulletSpawner: MonoBehaviour
             for (int times = -1; times < 2; times++)
             {
                 // times runs -1, 0, 1, placing one stripe on each side of the centre stripe.
-                Vector3 pos2 = pos + quadPerInLine * Vector3.up * times;
-                WarningStripe bullet = Instantiate(alarm, pos2, quadPerInLine);
-                bullet.Claw();
+                Vector3 stripePos = pos + quadPerInLine * Vector3.up * times;
+                WarningStripe stripe = Instantiate(alarm, stripePos, quadPerInLine);
+                stripe.Claw();
             }
         }
 

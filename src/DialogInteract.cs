@@ -29,7 +29,7 @@ public class DialogInteract : MonoBehaviour, IInteract
 
     [SerializeField] private int finalDialog = 4;
 
-    private bool inConservation;
+    private bool inConversation;
 
     public void Talk()
     {
@@ -39,7 +39,7 @@ public class DialogInteract : MonoBehaviour, IInteract
 
         // A call made while text is still typing only refocuses the camera and leaves the typing
         // undisturbed.
-        if(inConservation)
+        if(inConversation)
         {
             return;
         }
@@ -79,7 +79,7 @@ public class DialogInteract : MonoBehaviour, IInteract
 
             string totalText = "";
 
-            inConservation = true;
+            inConversation = true;
 
             for (int i = 0; i < text[currentDialog].Length; i++)
             {
@@ -91,12 +91,12 @@ public class DialogInteract : MonoBehaviour, IInteract
                     AudioManager.PlaySound(AudioManager.SoundType.textSound);
                     // Each line takes about two seconds to type, whatever its length, with a
                     // slight random jitter.
-                    float calculation = 2f / text[currentDialog].Length;
-                    yield return new WaitForSeconds(calculation * UnityEngine.Random.Range(0.95f, 1.105f));
+                    float secondsPerCharacter = 2f / text[currentDialog].Length;
+                    yield return new WaitForSeconds(secondsPerCharacter * UnityEngine.Random.Range(0.95f, 1.105f));
                 }
             }
 
-            inConservation = false;
+            inConversation = false;
         }
 
         currentDialog++;

@@ -20,9 +20,9 @@ public class LilyDarkShadow : MonoBehaviour
     /// </summary>
     void Update()
     {
-        float calculation = cootsPos.position.x - transform.position.x;
+        float distance = cootsPos.position.x - transform.position.x;
 
-        float value = 1 - (calculation/55);
+        float value = 1 - (distance/55);
 
         foreach (SpriteRenderer image in coots)
         {

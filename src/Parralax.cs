@@ -19,9 +19,9 @@ public class Parralax : MonoBehaviour
 
     private void Update()
     {
-        float temp = cam.transform.position.x * parralaxEffect;
-        float yTemp = cam.transform.position.y * yEffect;
+        float xShift = cam.transform.position.x * parralaxEffect;
+        float yShift = cam.transform.position.y * yEffect;
 
-        transform.position = new Vector3(startPosX + temp, startPosY + yTemp, transform.position.z);
+        transform.position = new Vector3(startPosX + xShift, startPosY + yShift, transform.position.z);
     }
 }

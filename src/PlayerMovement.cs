@@ -213,11 +213,11 @@ public class PlayerMovement : MonoBehaviour {
     }
 
     private bool CheckIfGrounded() {
-        var box = Physics2D.OverlapCircle(groundCheck.position, 0.1f, groundLayer);
-        if (box != null)
+        var groundCollider = Physics2D.OverlapCircle(groundCheck.position, 0.1f, groundLayer);
+        if (groundCollider != null)
         {
             // attachedRigidbody can be null for static ground, leaving no connected body.
-            connectedBody = box.attachedRigidbody;
+            connectedBody = groundCollider.attachedRigidbody;
         }
         isGrounded = Physics2D.OverlapCircle(groundCheck.position, 0.1f, groundLayer);
         animator.SetBool("IsGrounded", isGrounded);

@@ -50,17 +50,17 @@ public class WarningStripe : MonoBehaviour
 
         // Picks the start end randomly; -1 fires from SpawnPos[0], 1 from SpawnPos[1]. Each shot
         // heads toward the other end.
-        var random = (Random.Range(0, 2) == 0) ? 1 : -1;
-        var spawnPos = (random == -1) ? SpawnPos[0].position : SpawnPos[1].position;
-        Vector3 direction = (random == 1) ? SpawnPos[0].position : SpawnPos[1].position;
-        Vector3 perpendicular = spawnPos - direction;
-        Vector3 rot = Quaternion.Euler(0, 0, 90) * perpendicular;
-        Quaternion targetRotation = Quaternion.LookRotation(Vector3.forward, rot);
+        var side = (Random.Range(0, 2) == 0) ? 1 : -1;
+        var spawnPos = (side == -1) ? SpawnPos[0].position : SpawnPos[1].position;
+        Vector3 endPos = (side == 1) ? SpawnPos[0].position : SpawnPos[1].position;
+        Vector3 backward = spawnPos - endPos;
+        Vector3 perpendicular = Quaternion.Euler(0, 0, 90) * backward;
+        Quaternion targetRotation = Quaternion.LookRotation(Vector3.forward, perpendicular);
 
         for (int i = 0; i < 3; i++)
         {
             var bullet = Instantiate(this.bullet, spawnPos, targetRotation);
-            bullet.ApplyDirection((random == -1) ? (SpawnPos[1].position - SpawnPos[0].position) : (SpawnPos[0].position - SpawnPos[1].position), 8);
+            bullet.ApplyDirection((side == -1) ? (SpawnPos[1].position - SpawnPos[0].position) : (SpawnPos[0].position - SpawnPos[1].position), 8);
             yield return new WaitForSeconds(0.1f);
         }
 
