@@ -52,7 +52,7 @@ public class PlayerMovement : MonoBehaviour {
         GlobalData.player = this;
         if (StartPos.instance != null)
         {
-            StartPos.instance?.GetStartPos(this.transform);
+            StartPos.instance.GetStartPos(this.transform);
         }
     }
 
@@ -90,7 +90,7 @@ public class PlayerMovement : MonoBehaviour {
 
         // Cleared every physics step; CheckIfGrounded in Update sets connectedBody again while
         // standing on a body, and previusConnectedBody keeps the last step's body for comparison.
-        connectionVelocity = Vector3.zero;
+        connectionVelocity = Vector2.zero;
         previusConnectedBody = connectedBody;
         connectedBody = null;
     }
